@@ -13,8 +13,7 @@ namespace GP
         String m_value;
 
         /// <summary>
-        /// Only the arguments are upper-cased, so the match works because Open stores section and
-        /// key already upper-cased.
+        /// Section and key compare without case: Set stores them upper-cased.
         /// </summary>
         public Boolean Equals(String s, String k)
         {
@@ -32,8 +31,8 @@ namespace GP
         }
         public void Set(String s, String k, String v)
         {
-            m_section = s;
-            m_key = k;
+            m_section = s.ToUpper();
+            m_key = k.ToUpper();
             m_value = v;
         }
         public String GetValue()
