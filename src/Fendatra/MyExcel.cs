@@ -210,7 +210,7 @@ namespace  Fendatra
        }
 
        /// <summary>
-       /// Returns 0 only when the chosen file exists; a cancelled dialog leaves FileName as it was.
+       /// Returns 0 only when a file is chosen and exists; a cancelled dialog returns 1.
        /// </summary>
        public  static int Browse(OpenFileDialog MyOpenDialog, String InitialPath)
        {
@@ -218,7 +218,7 @@ namespace  Fendatra
            MyOpenDialog.Filter = "fichier xls (*.xls)|*.xls";
            MyOpenDialog.FilterIndex = 1;
            MyOpenDialog.RestoreDirectory = true;
-           MyOpenDialog.ShowDialog();
+           if (MyOpenDialog.ShowDialog() != DialogResult.OK) return (1);
            String FileName = MyOpenDialog.FileName;
            if (File.Exists(FileName) == true)
            {
@@ -227,7 +227,7 @@ namespace  Fendatra
            return (1);
        }
        /// <summary>
-       /// Always returns 0, even when the dialog is cancelled.
+       /// Returns 1 when the dialog is cancelled, else 0.
        /// </summary>
        public static int Browse(SaveFileDialog MyOpenDialog, String InitialPath)
        {
@@ -235,7 +235,7 @@ namespace  Fendatra
            MyOpenDialog.Filter = "fichier xls (*.xls)|*.xls";
            MyOpenDialog.FilterIndex = 1;
            MyOpenDialog.RestoreDirectory = true;
-               MyOpenDialog.ShowDialog();
+           if (MyOpenDialog.ShowDialog() != DialogResult.OK) return (1);
           String FileName = MyOpenDialog.FileName;
                return (0);
        }

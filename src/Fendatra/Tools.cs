@@ -44,8 +44,6 @@ namespace Fendatra
             int count = 0;
             try
             {
-                // The count is never incremented here, so the method always returns 0; callers
-                // must not rely on it to know how many lines were loaded.
                 StreamReader input = new StreamReader(FileName);
                 String s;
                 do
@@ -54,6 +52,7 @@ namespace Fendatra
                     if (s != null)
                     {
                         ItemsList.Items.Add(s);
+                        count++;
                     }
 
                 } while (s != null);
@@ -70,8 +69,8 @@ namespace Fendatra
         }
 
         /// <summary>
-        /// Same as LoadComboBox for a ListBox: a missing file is silently ignored and the return
-        /// value is always 0.
+        /// Same as LoadComboBox for a ListBox: a missing file is silently ignored and 0 lines are
+        /// loaded.
         /// </summary>
         public static int LoadListBox(ListBox ItemsList, String FileName)
         {
@@ -86,6 +85,7 @@ namespace Fendatra
                     if (s != null)
                     {
                         ItemsList.Items.Add(s);
+                        count++;
                     }
 
                 } while (s != null);
@@ -136,9 +136,8 @@ namespace Fendatra
             {
                 values = str2.Split(delimiters2, i);
             }
-            // If no separator is left after trimming, the split gives a single part and values[1]
-            // throws.
-            return ConvToInt(values[0] + values[1]);
+            // With no separator left after trimming, the split gives a single part.
+            return ConvToInt(String.Concat(values));
         }
 
         /// <summary>
@@ -155,16 +154,15 @@ namespace Fendatra
         }
 
         /// <summary>
-        /// Len is checked after a byte has been appended, so the output holds up to Len + 2 bytes
-        /// rather than Len.
+        /// The first Len bytes.
         /// </summary>
         public static string Buf2String(byte[] Buf, int Len)
         {
             string S = "";
             foreach (byte b in Buf)
             {
+                if (Len-- <= 0) break;
                 S += b.ToString("X") + " ";
-                if (Len-- < 0) break;
             }
             return (S);
         }
