@@ -96,11 +96,7 @@ namespace System.Data.OleDb
                 while (reader.Read())
                 {
                     object[] row = new object[names.Length];
-                    for (int i = 0; i < names.Length; i++)
-                    {
-                        object value = reader.GetValue(i);
-                        row[i] = value is long ? Convert.ToInt32(value) : value;
-                    }
+                    reader.GetValues(row);
                     AddRow(table, names, row);
                 }
             }
