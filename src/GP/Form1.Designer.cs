@@ -30,6 +30,8 @@ namespace GP
         {
             this.components = new System.ComponentModel.Container();
             this.panelBoutons = new System.Windows.Forms.FlowLayoutPanel();
+            this.btnNouvelleSociete = new System.Windows.Forms.Button();
+            this.btnNouveauContact = new System.Windows.Forms.Button();
             this.btnEnregistrer = new System.Windows.Forms.Button();
             this.btnExporter = new System.Windows.Forms.Button();
             this.btnImporter = new System.Windows.Forms.Button();
@@ -56,6 +58,8 @@ namespace GP
             // panelBoutons
             // 
             this.panelBoutons.AutoSize = true;
+            this.panelBoutons.Controls.Add(this.btnNouvelleSociete);
+            this.panelBoutons.Controls.Add(this.btnNouveauContact);
             this.panelBoutons.Controls.Add(this.btnEnregistrer);
             this.panelBoutons.Controls.Add(this.btnExporter);
             this.panelBoutons.Controls.Add(this.btnImporter);
@@ -64,6 +68,20 @@ namespace GP
             this.panelBoutons.Controls.Add(this.lblRendezVous);
             this.panelBoutons.Dock = System.Windows.Forms.DockStyle.Top;
             this.panelBoutons.Name = "panelBoutons";
+            // 
+            // btnNouvelleSociete
+            // 
+            this.btnNouvelleSociete.AutoSize = true;
+            this.btnNouvelleSociete.Name = "btnNouvelleSociete";
+            this.btnNouvelleSociete.Text = "Nouvelle société";
+            this.btnNouvelleSociete.Click += new System.EventHandler(this.btnNouvelleSociete_Click);
+            // 
+            // btnNouveauContact
+            // 
+            this.btnNouveauContact.AutoSize = true;
+            this.btnNouveauContact.Name = "btnNouveauContact";
+            this.btnNouveauContact.Text = "Nouveau contact";
+            this.btnNouveauContact.Click += new System.EventHandler(this.btnNouveauContact_Click);
             // 
             // btnEnregistrer
             // 
@@ -116,6 +134,7 @@ namespace GP
             // 
             // gridSocietes
             // 
+            this.gridSocietes.AllowUserToAddRows = false;
             this.gridSocietes.DataSource = this.bsSocietes;
             this.gridSocietes.Dock = System.Windows.Forms.DockStyle.Fill;
             this.gridSocietes.Name = "gridSocietes";
@@ -126,6 +145,7 @@ namespace GP
             // 
             // gridContacts
             // 
+            this.gridContacts.AllowUserToAddRows = false;
             this.gridContacts.DataSource = this.bsContacts;
             this.gridContacts.Dock = System.Windows.Forms.DockStyle.Fill;
             this.gridContacts.Name = "gridContacts";
@@ -157,6 +177,8 @@ namespace GP
         #endregion
 
         private System.Windows.Forms.FlowLayoutPanel panelBoutons;
+        private System.Windows.Forms.Button btnNouvelleSociete;
+        private System.Windows.Forms.Button btnNouveauContact;
         private System.Windows.Forms.Button btnEnregistrer;
         private System.Windows.Forms.Button btnExporter;
         private System.Windows.Forms.Button btnImporter;

@@ -92,6 +92,16 @@ namespace GP
             FiltrerContacts();
         }
 
+        private void btnNouvelleSociete_Click(object sender, EventArgs e)
+        {
+            bsSocietes.AddNew();
+        }
+
+        private void btnNouveauContact_Click(object sender, EventArgs e)
+        {
+            bsContacts.AddNew();
+        }
+
         private void btnEnregistrer_Click(object sender, EventArgs e)
         {
             if (Enregistrer() != 0) Tools.MyError(2, m_SQL.ErrorMsg);
