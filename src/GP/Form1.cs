@@ -144,13 +144,14 @@ namespace GP
                     String Nom = SafeRead.String(Row["nom"]);
                     String Prenom = SafeRead.String(Row["prenom"]);
                     String Poste = SafeRead.String(Row["poste"]);
+                    String Mail = SafeRead.String(Row["mail"]);
                     String Tel1 = SafeRead.String(Row["tel1"]);
                     String Tel2 = SafeRead.String(Row["tel2"]);
                     int Societe = SafeRead.Int(Row["id_societe"]);
                     if (Id == 0)
-                        iRet += m_SQL.InsertContact(Nom, Prenom, Poste, SafeRead.String(Row["mail"]), Tel1, Tel2, Societe);
+                        iRet += m_SQL.InsertContact(Nom, Prenom, Poste, Mail, Tel1, Tel2, Societe);
                     else
-                        iRet += m_SQL.CreateContact(Id, Nom, Prenom, Poste, SafeRead.String(Row["mail"]), Tel1, Tel2, Societe);
+                        iRet += m_SQL.CreateContact(Id, Nom, Prenom, Poste, Mail, Tel1, Tel2, Societe);
                 }
             }
             Reload();
