@@ -122,11 +122,12 @@ namespace System.Data.OleDb
             }
             for (int r = 1; r <= sheet.LastRowNum; r++)
             {
-                if (sheet.GetRow(r) == null) continue;
+                IRow row = sheet.GetRow(r);
+                if (row == null) continue;
                 object[] values = new object[names.Length];
                 for (int c = 0; c < names.Length; c++)
                 {
-                    values[c] = Value(sheet.GetRow(r), c);
+                    values[c] = Value(row, c);
                 }
                 OleDbConnection.AddRow(table, names, values);
             }
