@@ -137,13 +137,18 @@ namespace System.Data.OleDb
         }
 
         /// <summary>
-        /// Jet's dialect on SQLite: AUTOINCREMENT is an auto-numbered key, LAST_INSERT_ID() the last
-        /// id inserted on this connection, and each ? takes the next value in order.
+        /// Jet's dialect on SQLite: AUTOINCREMENT is an auto-numbered key, @@IDENTITY the last id
+        /// inserted on this connection, and each ? takes the next value in order. Jet has no
+        /// REPLACE statement.
         /// </summary>
         private SqliteCommand SqliteCommand(string sql, List<object> values)
         {
+            if (Regex.IsMatch(sql, @"^\s*REPLACE\b", RegexOptions.IgnoreCase))
+            {
+                throw new InvalidOperationException("Invalid SQL statement; expected 'DELETE', 'INSERT', 'PROCEDURE', 'SELECT', or 'UPDATE'.");
+            }
             sql = Regex.Replace(sql, @"\bAUTOINCREMENT(\s+PRIMARY\s+KEY)?", "INTEGER PRIMARY KEY AUTOINCREMENT", RegexOptions.IgnoreCase);
-            sql = Regex.Replace(sql, @"\bLAST_INSERT_ID\s*\(\s*\)", "last_insert_rowid()", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"@@IDENTITY\b", "last_insert_rowid()", RegexOptions.IgnoreCase);
             SqliteCommand cmd = new SqliteCommand(sql, m_Sqlite);
             foreach (object value in values)
             {

@@ -148,10 +148,7 @@ namespace GP
                     String Tel1 = SafeRead.String(Row["tel1"]);
                     String Tel2 = SafeRead.String(Row["tel2"]);
                     int Societe = SafeRead.Int(Row["id_societe"]);
-                    if (Id == 0)
-                        iRet += m_SQL.InsertContact(Nom, Prenom, Poste, Mail, Tel1, Tel2, Societe);
-                    else
-                        iRet += m_SQL.CreateContact(Id, Nom, Prenom, Poste, Mail, Tel1, Tel2, Societe);
+                    iRet += m_SQL.ReplaceContact(Id, Nom, Prenom, Poste, Mail, Tel1, Tel2, Societe);
                 }
             }
             Reload();

@@ -266,7 +266,7 @@ namespace ZentaLin
         {
             int MyID=0;
             object [] vals = new object[100];
-            int resp=ExecuteReader("select LAST_INSERT_ID() ;",vals,100);
+            int resp=ExecuteReader("select @@IDENTITY ;",vals,100);
             if(resp== 0)
             {
                 // If no row came back, vals[0] is still null and Convert.ToInt32 gives 0.
@@ -366,12 +366,16 @@ namespace ZentaLin
         /// <returns></returns>
         public int InsertSociete(string Name, string Website)
         {
-            string query = "INSERT into t_societes (nom, website) VALUES(";
+            string query = "INSERT into t_societes (nom, website, adresse, ville, actions) VALUES(";
             query = query + "?";
             query = query + ",?";
+            query = query + ",?";
+            query = query + ",?";
+            query = query + ",?";
             query = query + ");";
-            // Only nom and website are given. Every other column gets its default.
-            return NonQuery(query, Name, Website);
+            // Only nom and website are given. The other NOT NULL columns get an empty text, the
+            // rest their default.
+            return NonQuery(query, Name, Website, "", "", "");
         }
         /// <summary>
         /// insert a company with all its fields
@@ -553,7 +557,7 @@ namespace ZentaLin
             return NonQuery(query, FName, LName, Poste, Mail, Tel1, Tel2);
         }
         /// <summary>
-        /// insert or replace a contact with a given ID
+        /// insert a contact with a given ID
         /// </summary>
         /// <param name="ID"></param>
         /// <param name="FName"></param>
@@ -566,7 +570,7 @@ namespace ZentaLin
         /// <returns></returns>
         public int CreateContact(int ID, string FName, string LName, string Poste, string Mail, string Tel1, string Tel2, int Company)
         {
-            string query = "REPLACE into t_contacts (id, nom, prenom, poste, mail, tel1, tel2, id_societe) VALUES(";
+            string query = "INSERT into t_contacts (id, nom, prenom, poste, mail, tel1, tel2, id_societe) VALUES(";
             // The id is always supplied here, so this call does not rely on automatic numbering.
             query += ID.ToString();
             query = query + ",?";
@@ -600,12 +604,13 @@ namespace ZentaLin
             query = query + " nom = ?";
             query = query + ", prenom = ?";
             query = query + ", poste = ?";
+            query = query + ", mail = ?";
             query = query + ", tel1 = ?";
             query = query + ", tel2 = ?";
             query = query + ", id_societe = '" + Company.ToString() + "'";
             query = query + " where id=" + ID.ToString() + ";";
-            // Five values for the five ? marks, in the order nom, prenom, poste, tel1, tel2.
-            resp=this.NonQuery(query, FName, LName, Poste, Tel1, Tel2);
+            // Six values for the six ? marks, in the order nom, prenom, poste, mail, tel1, tel2.
+            resp=this.NonQuery(query, FName, LName, Poste, Mail, Tel1, Tel2);
 
             return resp;
         }
