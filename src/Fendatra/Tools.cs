@@ -473,15 +473,13 @@ namespace Fendatra
                     Section = Ts[1].ToUpper();
                     continue;
                 }
-                Ts = line.Split('=');
+                Ts = line.Split(new char[] { '=' }, 2);
                 if (Ts.Length > 1)
                 {
                     IsThis = Ts[0].ToUpper();
                     IsThis = IsThis.Trim();
                     if (Section == MySection && IsThis == MyKey)
                     {
-                        // Only the text between the first and second "=" is kept, so a value that
-                        // itself contains "=" is cut short.
                         Valeur = Ts[1];
                         Valeur = Valeur.Trim();
                         break;

@@ -86,7 +86,7 @@ namespace GP
                     Section = Ts[1].ToUpper();
                     continue;
                 }
-                Ts = line.Split('=');
+                Ts = line.Split(new char[] { '=' }, 2);
                 if (Ts.Length > 1)
                 {
                     IsThis = Ts[0].ToUpper();
@@ -166,9 +166,8 @@ namespace GP
             CParam P = Get(s, k);
             if (P == null)
             {
-                // A failed Add is ignored and 0 is still returned.
-                Add(s, k, v);
-                return 0;
+                // 1 when the table is full and nothing is stored.
+                return Add(s, k, v);
             }
             P.SetValue(v);
             return 0;
