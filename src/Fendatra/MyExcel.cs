@@ -32,12 +32,12 @@ namespace  Fendatra
        {
 
            String connectionstring = ConnectExcel(FileName);
-           objDataset1.Clear();
+           objDataset1.Reset();
            int iRet = 0;
+           OleDbConnection objConn = new OleDbConnection(connectionstring);
 
           try
             {
-                OleDbConnection objConn = new OleDbConnection(connectionstring);
                 objConn.Open();
                 // A sheet is usually named with a trailing "$" in brackets, for example
                 // "[Sheet1$]"; Table is put into the SQL as given.
@@ -53,6 +53,7 @@ namespace  Fendatra
                      }
             catch
              {
+                 objConn.Close();
                  iRet = 1;
              }
             return (iRet);
@@ -164,13 +165,13 @@ namespace  Fendatra
                        break;
                    }
                }
-               // On an exception the connection is left open.
                objConn.Close();
                Cursor.Current = System.Windows.Forms.Cursors.Arrow;
 
            }
            catch (Exception ex)
            {
+               objConn.Close();
                MessageBox.Show(sInsert + "\n" + ex.Message);
                iRet = 1;
            }
