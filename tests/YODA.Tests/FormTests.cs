@@ -130,6 +130,12 @@ namespace YODA.Tests
                 Assert.Equal(contacts, Rows(form.bsContacts));
                 Assert.Equal(1, form.Importer(Path.Combine(m_Dir, "absent.xls")));
             }
+            // A second sheet read by the same MyExcel keeps its own columns alone.
+            MyExcel excel = new MyExcel();
+            System.Windows.Forms.BindingSource sheet = new System.Windows.Forms.BindingSource();
+            Assert.Equal(0, excel.Import(file, "[Societes$]", sheet));
+            Assert.Equal(0, excel.Import(file, "[Contacts$]", sheet));
+            Assert.False(((DataTable)sheet.DataSource).Columns.Contains("website"));
         }
 
         [Fact]
@@ -149,11 +155,11 @@ namespace YODA.Tests
         {
             using (Form1 form = new Form1())
             {
-                form.GarderDossier(Path.Combine(m_Dir, "yoda.xls"));
+                form.GarderDossier(Path.Combine(m_Dir, "a=b", "yoda.xls"));
             }
             CSession session = new CSession();
             Assert.Equal(0, session.Open(m_SessionFile));
-            Assert.Equal(m_Dir, session.GetValue("Excel", "dossier"));
+            Assert.Equal(Path.Combine(m_Dir, "a=b"), session.GetValue("Excel", "dossier"));
         }
     }
 }

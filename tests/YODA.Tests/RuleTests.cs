@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Fendatra;
 using GP;
 using Xunit;
 using ZentaLin;
@@ -27,12 +28,24 @@ namespace YODA.Tests
             Assert.Equal(0, sql.CreateTables());
             // No row (an empty table grouped) gives -1.
             Assert.Equal(-1, sql.GetCount("t_societes GROUP BY id"));
+            // A new company with its name and website alone.
+            Assert.Equal(0, sql.ReplaceSociete(0, "Acme", "acme.fr"));
             Assert.Equal(0, sql.DropTables());
             Assert.Equal(198, sql.DropTables());
             Assert.Equal(0, sql.CreateTables());
             Assert.Equal(0, sql.NonQuery("DROP TABLE `t_contacts`"));
             Assert.Equal(99, sql.DropTables());
             sql.Close();
+        }
+
+        [Fact]
+        public void ToolsReadVolumesAndSettings()
+        {
+            Assert.Equal(12, Tools.ConvM3ToInt("12m3"));
+            string file = Path.Combine(m_Dir, "yoda.ini");
+            File.WriteAllText(file, "[Connection]\nPassword = a=b\n");
+            Assert.Equal(0, Tools.ConfigIniFile(file, false));
+            Assert.Equal("a=b", Tools.ParamIniFile("connection", "password"));
         }
 
         [Fact]
