@@ -216,8 +216,6 @@ namespace Fendatra
         /// </summary>
         public static void Launcher(String FileName)
         {
-            // The Process object is not used; the static Process.Start does the launch.
-            Process proc = new Process();
             try
             {
                 // Process.Start goes through the shell, so FileName may be a document as well as a
@@ -344,22 +342,21 @@ namespace Fendatra
                         fs.Close();
                     }
                 }
-                StreamWriter newTask =
+                StreamWriter output =
                     File.AppendText(FileName);
-                if (newTask != null)
+                if (output != null)
                 {
                     // No separator is added between the time and the message, so the message
                     // should start with one.
                     String save = DateTime.Now.ToLongTimeString() + strLogMessage;
                     save += "\r\n";
-                    newTask.Write(save);
-                    newTask.Flush();
-                    newTask.Close();
+                    output.Write(save);
+                    output.Flush();
+                    output.Close();
                 }
             }
-            catch (Exception ex)
+            catch
             {
-                String a = ex.Message;
             }
         }
         /// <summary>
@@ -424,8 +421,7 @@ namespace Fendatra
 
         public static int ConfigIniFile()
         {
-            int iRet = 0;
-            return iRet;
+            return 0;
         }
 
         /// <summary>
