@@ -455,7 +455,7 @@ namespace Fendatra
             string line;
             String Section = "";
             String[] Ts;
-            String IsThis = "";
+            String Key = "";
             String Valeur = "";
             MySection = MySection.ToUpper();
             MyKey = MyKey.ToUpper();
@@ -472,9 +472,9 @@ namespace Fendatra
                 Ts = line.Split(new char[] { '=' }, 2);
                 if (Ts.Length > 1)
                 {
-                    IsThis = Ts[0].ToUpper();
-                    IsThis = IsThis.Trim();
-                    if (Section == MySection && IsThis == MyKey)
+                    Key = Ts[0].ToUpper();
+                    Key = Key.Trim();
+                    if (Section == MySection && Key == MyKey)
                     {
                         Valeur = Ts[1];
                         Valeur = Valeur.Trim();

@@ -76,7 +76,7 @@ namespace GP
             string line;
             String Section = "";
             String[] Ts;
-            String IsThis = "";
+            String Key = "";
             String Valeur = "";
             while ((line = sr.ReadLine()) != null)
             {
@@ -89,12 +89,12 @@ namespace GP
                 Ts = line.Split(new char[] { '=' }, 2);
                 if (Ts.Length > 1)
                 {
-                    IsThis = Ts[0].ToUpper();
-                    IsThis = IsThis.Trim();
+                    Key = Ts[0].ToUpper();
+                    Key = Key.Trim();
                     Valeur = Ts[1];
                     Valeur = Valeur.Trim();
                     // Entries beyond MAX_PARAMS are dropped silently because Add refuses them.
-                    Add(Section, IsThis, Valeur);
+                    Add(Section, Key, Valeur);
                 }
             }
             sr.Close();
