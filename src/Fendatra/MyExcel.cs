@@ -130,18 +130,18 @@ namespace  Fendatra
            // export, so its error is ignored.
            try
            {
-               OleDbCommand Cmd1 = new OleDbCommand(sDrop, objConn);
-               Cmd1.ExecuteNonQuery();
+               OleDbCommand CmdDrop = new OleDbCommand(sDrop, objConn);
+               CmdDrop.ExecuteNonQuery();
            }
            catch
            {
            }
            try
            {
-               OleDbCommand Cmd0 = new OleDbCommand(sCreate, objConn);
-               Cmd0.ExecuteNonQuery();
+               OleDbCommand CmdCreate = new OleDbCommand(sCreate, objConn);
+               CmdCreate.ExecuteNonQuery();
 
-               OleDbCommand Cmd1 = new OleDbCommand(sInsert, objConn);
+               OleDbCommand CmdInsert = new OleDbCommand(sInsert, objConn);
 
                int InputCount = LocalTable.Rows.Count;
                int ExcelColCount = LocalTable.Columns.Count;
@@ -158,8 +158,8 @@ namespace  Fendatra
                    tempDataRow = LocalTable.Rows[i];
 
                    String sArgs = BuildArg(tempDataRow, sFormat);
-                   Cmd1.CommandText = sInsert + sArgs;
-                   if (Cmd1.ExecuteNonQuery() != 1)
+                   CmdInsert.CommandText = sInsert + sArgs;
+                   if (CmdInsert.ExecuteNonQuery() != 1)
                    {
                        iRet = 2;
                        break;
@@ -181,32 +181,32 @@ namespace  Fendatra
        public int ExportSocietes(String FileName, String TableName,  DataTable MyTable)
        {
            OleDbConnection objConn = new OleDbConnection(ConnectExcel(FileName));
-           String S = "CREATE TABLE " + TableName +
+           String sCreate = "CREATE TABLE " + TableName +
            " (id int, Nom char(32), Website char(64),  status int, dernierRV date, prochainRV date, adresse char(64), cp int, ville char(64), actions text)";
 
-           String S1 = "INSERT INTO " + TableName +
+           String sInsert = "INSERT INTO " + TableName +
           " (id, nom, website, status, dernierRV, prochainRV, adresse, cp, ville,  actions) values (";
-           String S2 = "DROP table " + TableName;
+           String sDrop = "DROP table " + TableName;
            // One code per column of the INSERT, in the same order: i for int, s for text, d for
            // date.
            String Format = "issiddsiss";
-           return (UpdateExcel(objConn,S2, S, S1, Format, MyTable));
+           return (UpdateExcel(objConn, sDrop, sCreate, sInsert, Format, MyTable));
 
        }
 
        public int ExportContacts(String FileName, String TableName,  DataTable MyTable)
        {
            OleDbConnection objConn = new OleDbConnection(ConnectExcel(FileName));
-           String S = "CREATE TABLE " + TableName +
+           String sCreate = "CREATE TABLE " + TableName +
            " (id int, nom char(32),prenom char(32), poste char(32), mail char(64), tel1 char(32), tel2 char(32), id_societe int)";
 
-           String S1 = "INSERT INTO " + TableName +
+           String sInsert = "INSERT INTO " + TableName +
           " (id, nom, prenom, poste, mail, tel1, tel2, id_societe) values (";
-           String S2 = "DROP table " + TableName;
+           String sDrop = "DROP table " + TableName;
            // Eight codes for the eight columns of the contact INSERT.
            String Format = "issssssi";
 
-           return (UpdateExcel(objConn, S2, S, S1, Format, MyTable));
+           return (UpdateExcel(objConn, sDrop, sCreate, sInsert, Format, MyTable));
 
        }
 
@@ -230,15 +230,14 @@ namespace  Fendatra
        /// <summary>
        /// Returns 1 when the dialog is cancelled, else 0.
        /// </summary>
-       public static int Browse(SaveFileDialog MyOpenDialog, String InitialPath)
+       public static int Browse(SaveFileDialog MySaveDialog, String InitialPath)
        {
-           MyOpenDialog.InitialDirectory = InitialPath;
-           MyOpenDialog.Filter = "fichier xls (*.xls)|*.xls";
-           MyOpenDialog.FilterIndex = 1;
-           MyOpenDialog.RestoreDirectory = true;
-           if (MyOpenDialog.ShowDialog() != DialogResult.OK) return (1);
-          String FileName = MyOpenDialog.FileName;
-               return (0);
+           MySaveDialog.InitialDirectory = InitialPath;
+           MySaveDialog.Filter = "fichier xls (*.xls)|*.xls";
+           MySaveDialog.FilterIndex = 1;
+           MySaveDialog.RestoreDirectory = true;
+           if (MySaveDialog.ShowDialog() != DialogResult.OK) return (1);
+           return (0);
        }
     }
 }
