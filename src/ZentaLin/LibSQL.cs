@@ -151,7 +151,7 @@ namespace ZentaLin
             return res;
         }
 
-        #region ExecuteNonQueryMehtods
+        #region ExecuteNonQueryMethods
         private void ExecuteNonQuery(string MySQLCmd, params string[] Values)
         {
             OleDbCommand cmd = new OleDbCommand(MySQLCmd, m_Connection);
